@@ -153,10 +153,11 @@ CREATE VIEW published_photos AS
 -- Users, guests, groups
 ------------------------------------------------------------------------------------------------
 
--- @UserId is a raw user id: returns that user's guest id in the event (no row: 0 for the caller).
+-- @UserId is a raw user id: returns that user's guest id in the event (not a guest: 0, as the
+-- callers' "0 without ErrorFlag" branch expects; a NULL would fail their Convert.ToInt32).
 CREATE FUNCTION spgetusereventsidforole(userid bigint, eventid bigint) RETURNS bigint
 LANGUAGE sql STABLE AS $$
-    SELECT g.id FROM guests g WHERE g.user_id = userid AND g.event_id = eventid;
+    SELECT coalesce((SELECT g.id FROM guests g WHERE g.user_id = userid AND g.event_id = eventid), 0);
 $$;
 
 -- @UserId is a raw user id (the callers' twins X2867 and W99 both pass one; the procedure has no
