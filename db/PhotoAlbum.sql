@@ -289,7 +289,7 @@ LANGUAGE sql STABLE AS $$
     SELECT a.album_name FROM albums a WHERE a.id = albumid;
 $$;
 
--- @UserId is a raw user id (X2862 and W93 pass one; X775 passes a guest id): the event's albums
+-- @UserId is a raw user id (X775, X2862 and W93 pass one): the event's albums
 -- that this user's guest has access to. Account_Id carries the event id, Event_Image the
 -- occasion's image (the callers build an Eventimage/<OccId>/ URL from it).
 CREATE FUNCTION spgetphotoalbumdetails(eventid bigint, userid bigint)

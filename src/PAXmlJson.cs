@@ -772,7 +772,7 @@ namespace PhotoAlbum
                         throw new Exception(ocGuest.ErrorLog);
                     }
                 }
-                DataTable dt = ocPhoto.GetPhotoAlbumDetails(vEventId, vGuestId);
+                DataTable dt = ocPhoto.GetPhotoAlbumDetails(vEventId, vUserId);
                 if (dt == null)
                 {
                     throw new Exception(ocPhoto.ErrorLog);
@@ -1692,7 +1692,7 @@ namespace PhotoAlbum
                         {
 
                             string vImage = vImg + vBaseImage;
-                            string aafilepath = vImgPath + vAlbumId + @"\" + vCoverImage;
+                            string aafilepath = vImgPath + "//" + vAlbumId + "//" + vCoverImage;
 
                             Image img = Base64ToImage(vImage);
                             using (Bitmap bmp2 = new Bitmap(img))
