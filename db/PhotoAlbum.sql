@@ -164,14 +164,14 @@ $$;
 -- event): the user's highest role (lowest number) over their events.
 CREATE FUNCTION spgetuserrole(userid bigint) RETURNS integer
 LANGUAGE sql STABLE AS $$
-    SELECT min(g.role) FROM guests g WHERE g.user_id = userid;
+    SELECT coalesce(min(g.role), 0) FROM guests g WHERE g.user_id = userid;
 $$;
 
 -- Guest.GetUserEventRole. @UserId is a raw user id (W99 passes one, and @EventId is only needed for
 -- a raw id; X1544 passes a guest id instead): the role of that user's guest in the event.
 CREATE FUNCTION spgetusereventrole(userid bigint, eventid bigint) RETURNS integer
 LANGUAGE sql STABLE AS $$
-    SELECT g.role FROM guests g WHERE g.user_id = userid AND g.event_id = eventid;
+    SELECT coalesce((SELECT g.role FROM guests g WHERE g.user_id = userid AND g.event_id = eventid), 0);
 $$;
 
 -- Guest.GetGuestIdAndType. @UserId is a guest id (X1213; the procedure has no event, so only a
@@ -215,9 +215,9 @@ $$;
 
 CREATE FUNCTION spgeteventgroupidbygroupname(eventid bigint, groupname text) RETURNS bigint
 LANGUAGE sql STABLE AS $$
-    SELECT gg.id FROM guest_groups gg
+    SELECT coalesce((SELECT gg.id FROM guest_groups gg
     WHERE gg.event_id = eventid AND lower(gg.group_name) = lower(groupname)
-    ORDER BY gg.id LIMIT 1;
+    ORDER BY gg.id LIMIT 1), 0);
 $$;
 
 -- The event's guests (host and couple included) whose name contains @SerchStr; User_Id is a guest
