@@ -166,11 +166,11 @@ LANGUAGE sql STABLE AS $$
     SELECT min(g.role) FROM guests g WHERE g.user_id = userid;
 $$;
 
--- Guest.GetUserEventRole. @UserId is a raw user id (W99 passes one, and @EventId is only needed for
--- a raw id; X1544 passes a guest id instead): the role of that user's guest in the event.
+-- Guest.GetUserEventRole. @UserId is a raw user id (W99 and X1544 pass one, and @EventId is only
+-- needed for a raw id): the role of that user's guest in the event (not a guest: 0).
 CREATE FUNCTION spgetusereventrole(userid bigint, eventid bigint) RETURNS integer
 LANGUAGE sql STABLE AS $$
-    SELECT g.role FROM guests g WHERE g.user_id = userid AND g.event_id = eventid;
+    SELECT coalesce((SELECT g.role FROM guests g WHERE g.user_id = userid AND g.event_id = eventid), 0);
 $$;
 
 -- Guest.GetGuestIdAndType. @UserId is a guest id (X1213; the procedure has no event, so only a
@@ -447,7 +447,7 @@ LANGUAGE sql STABLE AS $$
     ORDER BY g.guest_group_id, g.id;
 $$;
 
--- @UserId is a guest id (X329, X1031; X3107 passes a raw user id).
+-- @UserId is a guest id (X329, X1031, X3107).
 CREATE FUNCTION spgetuseralbumaccess(albumid bigint, userid bigint)
 RETURNS TABLE ("Album_Like" smallint, "AlbumComment" smallint, "Photo_Upload" smallint)
 LANGUAGE sql STABLE AS $$
@@ -479,7 +479,7 @@ LANGUAGE sql STABLE AS $$
     SELECT count(*) FROM photo_likes l WHERE l.album_id = albumid AND l.photo_id = albumphotoid;
 $$;
 
--- @UserId is a guest id (X940; X3008 passes a raw user id). 1 if this guest likes the photo.
+-- @UserId is a guest id (X940, X3008). 1 if this guest likes the photo.
 CREATE FUNCTION spcheckphotolikeornot(albumid bigint, albumphotoid bigint, userid bigint) RETURNS integer
 LANGUAGE sql STABLE AS $$
     SELECT CASE WHEN EXISTS (SELECT 1 FROM photo_likes l WHERE l.album_id = albumid

@@ -1469,7 +1469,7 @@ namespace PhotoAlbum
                         if (vPhotoName != "")
                         {
                             string vImage = vImg + vBaseImage;
-                            string aafilepath = vImgPath + vAlbumId + @"\" + vPhotoName;
+                            string aafilepath = vImgPath + "//" + vAlbumId + "//" + vPhotoName;
 
                             Image img = Base64ToImage(vImage);
                             using (Bitmap bmp2 = new Bitmap(img))
@@ -1541,7 +1541,7 @@ namespace PhotoAlbum
                         throw new Exception(ocGuest.ErrorLog);
                     }
                 }
-                int pfa = ocGuest.GetUserEventRole(res11, vEventId);
+                int pfa = ocGuest.GetUserEventRole(vCreatedBy, vEventId);
                 if (pfa == 0)
                 {
                     if (ocGuest.ErrorFlag)
@@ -2964,6 +2964,15 @@ namespace PhotoAlbum
                     throw new Exception(ocPhoto.ErrorLog);
                 }
 
+                int vGuestId = ocPhoto.GetUserEventsIdForRole(vUserId, EventId);
+                if (vGuestId == 0)
+                {
+                    if (ocPhoto.ErrorFlag)
+                    {
+                        throw new Exception(ocPhoto.ErrorLog);
+                    }
+                }
+
                 XmlDocument document = new XmlDocument();
                 XmlDeclaration dec = document.CreateXmlDeclaration("1.0", "utf-8", null);
                 document.AppendChild(dec);
@@ -3005,7 +3014,7 @@ namespace PhotoAlbum
                     xmlImageURL.InnerText = Convert.ToString(ImageUrl);
                     xmlAlbumPhoto.AppendChild(xmlImageURL);
 
-                    int LikeFlag = ocPhoto.CheckPhotoLikeOrNot(vAlbumId, AlbumPhotoId, vUserId);
+                    int LikeFlag = ocPhoto.CheckPhotoLikeOrNot(vAlbumId, AlbumPhotoId, vGuestId);
                     if (LikeFlag == 0)
                     {
                         if (ocPhoto.ErrorFlag)
@@ -3086,7 +3095,7 @@ namespace PhotoAlbum
 
                         XmlElement xmlCommentDeleteFlag = document.CreateElement("DeleteFlag");
 
-                        if (UserId == vUserId)
+                        if (UserId == vGuestId)
                         {
                             xmlCommentDeleteFlag.InnerText = "1";
                         }
@@ -3104,7 +3113,7 @@ namespace PhotoAlbum
                     }
                 }
 
-                DataTable dtUA = ocPhoto.GetUserAlbumAccess(vAlbumId, vUserId);
+                DataTable dtUA = ocPhoto.GetUserAlbumAccess(vAlbumId, vGuestId);
                 if (dtUA == null)
                 {
                     throw new Exception(ocPhoto.ErrorLog);
