@@ -182,7 +182,8 @@ LANGUAGE sql STABLE AS $$
     SELECT g.user_id, g.role FROM guests g WHERE g.id = userid;
 $$;
 
--- @UserId is a raw user id (all four callers pass vUserId): the user's name if a guest of the event.
+-- @UserId is a raw user id (three callers pass vUserId, GetAlbumUserViewActivityLog the GuestId that
+-- spGetGuestIdAndType gives for its guest id): the user's name if a guest of the event.
 CREATE FUNCTION spgeteventusername(userid bigint, eventid bigint)
 RETURNS TABLE ("User_Id" bigint, "FirstName" text, "LastName" text)
 LANGUAGE sql STABLE AS $$
@@ -517,13 +518,14 @@ LANGUAGE sql STABLE AS $$
     ORDER BY l.guest_id;
 $$;
 
--- @UserId is a guest id (X1849): the photos this guest liked in the album.
+-- @UserId is a guest id (X1849): the photos this guest liked in the album. User_Id is the guest's raw
+-- user id: the one caller, GetAlbumUserView, picks the rows by its vUserId.
 CREATE FUNCTION spgetalbumphotouserlike(albumid bigint, userid bigint)
 RETURNS TABLE ("Album_Id" bigint, "User_Id" bigint, "AlbumPhotoId" bigint, "Photo_Name" text,
                "Like_Count" smallint, "CreatedOn" timestamp)
 LANGUAGE sql STABLE AS $$
-    SELECT l.album_id, l.guest_id, l.photo_id, p.photo_name, l.like_count, l.created_on
-    FROM photo_likes l JOIN album_photos p ON p.id = l.photo_id
+    SELECT l.album_id, g.user_id, l.photo_id, p.photo_name, l.like_count, l.created_on
+    FROM photo_likes l JOIN album_photos p ON p.id = l.photo_id JOIN guests g ON g.id = l.guest_id
     WHERE l.album_id = albumid AND l.guest_id = userid
     ORDER BY l.created_on, l.id;
 $$;
@@ -556,25 +558,31 @@ LANGUAGE sql STABLE AS $$
     SELECT count(*) FROM photo_comments c WHERE c.album_id = albumid AND c.photo_id = albumphotoid;
 $$;
 
--- All comments on the photo, newest first; User_Id is a guest id.
+-- All comments on the photo, newest first; User_Id is the commenter's raw user id: the callers
+-- (GetPhotoComment, GetPhotoCommentXML, GetPhotoCommentWeb) have no event to convert with and set
+-- DeleteFlag where it equals their vUserId.
 CREATE FUNCTION spgetphotocommentweb(albumid bigint, albumphotoid bigint)
+RETURNS TABLE ("Id" bigint, "Comment" text, "CreatedOn" timestamp, "User_Id" bigint,
+               "FirstName" text, "LastName" text)
+LANGUAGE sql STABLE AS $$
+    SELECT c.id, c.comment_text, c.created_on, g.user_id, u.first_name, u.last_name
+    FROM photo_comments c JOIN guests g ON g.id = c.guest_id JOIN users u ON u.id = g.user_id
+    WHERE c.album_id = albumid AND c.photo_id = albumphotoid
+    ORDER BY c.created_on DESC, c.id DESC;
+$$;
+
+-- The two newest comments on the photo; User_Id is a guest id (X995 compares it with the converted id).
+CREATE FUNCTION spgetphototop2comments(albumid bigint, albumphotoid bigint)
 RETURNS TABLE ("Id" bigint, "Comment" text, "CreatedOn" timestamp, "User_Id" bigint,
                "FirstName" text, "LastName" text)
 LANGUAGE sql STABLE AS $$
     SELECT c.id, c.comment_text, c.created_on, c.guest_id, u.first_name, u.last_name
     FROM photo_comments c JOIN guests g ON g.id = c.guest_id JOIN users u ON u.id = g.user_id
     WHERE c.album_id = albumid AND c.photo_id = albumphotoid
-    ORDER BY c.created_on DESC, c.id DESC;
+    ORDER BY c.created_on DESC, c.id DESC LIMIT 2;
 $$;
 
-CREATE FUNCTION spgetphototop2comments(albumid bigint, albumphotoid bigint)
-RETURNS TABLE ("Id" bigint, "Comment" text, "CreatedOn" timestamp, "User_Id" bigint,
-               "FirstName" text, "LastName" text)
-LANGUAGE sql STABLE AS $$
-    SELECT * FROM spgetphotocommentweb(albumid, albumphotoid) LIMIT 2;
-$$;
-
--- Pages are 1-based, newest comment first.
+-- Pages are 1-based, newest comment first; User_Id is a raw user id, as in spGetPhotoCommentWeb.
 CREATE FUNCTION spgetphotocomment(albumid bigint, albumphotoid bigint, pageno integer, "limit" integer)
 RETURNS TABLE ("Id" bigint, "Comment" text, "CreatedOn" timestamp, "User_Id" bigint,
                "FirstName" text, "LastName" text)
@@ -596,19 +604,21 @@ LANGUAGE sql STABLE AS $$
     ORDER BY c.guest_id;
 $$;
 
--- @UserId is a guest id (X1854): this guest's comments in the album.
+-- @UserId is a guest id (X1854): this guest's comments in the album. User_Id is the guest's raw user
+-- id, as in spGetAlbumPhotoUserLike.
 CREATE FUNCTION spgetalbumphotousercomment(albumid bigint, userid bigint)
 RETURNS TABLE ("Album_Id" bigint, "User_Id" bigint, "AlbumPhotoId" bigint, "Photo_Name" text,
                "Comment" text, "CreatedOn" timestamp)
 LANGUAGE sql STABLE AS $$
-    SELECT c.album_id, c.guest_id, c.photo_id, p.photo_name, c.comment_text, c.created_on
-    FROM photo_comments c JOIN album_photos p ON p.id = c.photo_id
+    SELECT c.album_id, g.user_id, c.photo_id, p.photo_name, c.comment_text, c.created_on
+    FROM photo_comments c JOIN album_photos p ON p.id = c.photo_id JOIN guests g ON g.id = c.guest_id
     WHERE c.album_id = albumid AND c.guest_id = userid
     ORDER BY c.created_on, c.id;
 $$;
 
--- @UserId is a guest id (X1993, whose twin X2151 passes a raw user id): this guest's likes (Like_Count
--- 1, empty Comment) and comments (Like_Count 0) in the album, in date order.
+-- @UserId is a guest id (X1993 converts; X2151 passes its vUserId, a guest id as GetAlbumUserLikeCommentCount
+-- lists them): this guest's likes (Like_Count 1, empty Comment) and comments (Like_Count 0) in the album,
+-- in date order.
 CREATE FUNCTION spgetalbumphotouserlikecomment(albumid bigint, userid bigint)
 RETURNS TABLE ("Album_Id" bigint, "User_Id" bigint, "AlbumPhotoId" bigint, "Photo_Name" text,
                "Like_Count" smallint, "Comment" text, "CreatedOn" timestamp, "PhotoName" text)

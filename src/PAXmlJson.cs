@@ -2136,7 +2136,7 @@ namespace PhotoAlbum
                     }
                 }
 
-                DataTable dtU = ocPhoto.GetEventUserName(vUserId, vEventId);
+                DataTable dtU = ocPhoto.GetEventUserName(GuestId, vEventId);
                 if (dtU == null)
                 {
                     throw new Exception(ocPhoto.ErrorLog);
@@ -3624,6 +3624,10 @@ namespace PhotoAlbum
                 if (dtP == null)
                 {
                     throw new Exception(ocPhoto.ErrorLog);
+                }
+                foreach (DataRow dr in dtP.Rows)
+                {
+                    dr["UserId"] = ocPhoto.GetUserEventsIdForRole(Convert.ToInt32(dr["UserId"]), vEventId);
                 }
 
                 DataTable dtU = new DataTable();
