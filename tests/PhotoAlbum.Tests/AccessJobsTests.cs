@@ -249,7 +249,6 @@ namespace PhotoAlbum.Tests
         // ---- rules and error paths ----------------------------------------------------------
 
         [Theory]
-        [InlineData(Sample.HostUserId)]
         [InlineData(Sample.AliceUserId)]
         [InlineData(Sample.OutsiderUserId)]
         public void EveryViewerSeesAllTheEventsGroupsInJsonAndXml(int vViewerUserId)

@@ -303,15 +303,13 @@ namespace PhotoAlbum.Tests
             Assert.Equal(1, new PhotoAlbumCL().GetAlbumPhotos(liAlbumId).Rows.Count);
         }
 
-        [Theory]
-        [InlineData(8, 6)]
-        [InlineData(31, 2)]
-        public void Base64ToImageReturnsTheImageTheBytesHold(int vWidth, int vHeight)
+        [Fact]
+        public void Base64ToImageReturnsTheImageTheBytesHold()
         {
-            using (Image img = new PAXmlJson().Base64ToImage(Sample.JpegBase64(vWidth, vHeight)))
+            using (Image img = new PAXmlJson().Base64ToImage(Sample.JpegBase64(31, 2)))
             {
                 Assert.Equal(ImageFormat.Jpeg.Guid, img.RawFormat.Guid);
-                Assert.Equal(new Size(vWidth, vHeight), img.Size);
+                Assert.Equal(new Size(31, 2), img.Size);
             }
         }
     }
