@@ -41,18 +41,6 @@ namespace PhotoAlbum.Tests
             return JObject.Parse(lsJson)["Albums"].Cast<JObject>().ToDictionary(a => (int)a["AlbumId"], a => a);
         }
 
-        /// <summary>
-        /// A new session folder under the Temp setting holding one JPEG; returns the session id.
-        /// </summary>
-        private static string NewSessionFile(string vPhotoName)
-        {
-            string lsSession = Guid.NewGuid().ToString("N");
-            string lsFolder = Path.Combine(Sample.Setting("Temp"), lsSession);
-            Directory.CreateDirectory(lsFolder);
-            File.WriteAllBytes(Path.Combine(lsFolder, vPhotoName), Convert.FromBase64String(Sample.JpegBase64()));
-            return lsSession;
-        }
-
         // Job 1: StorePhotoAlbum creates the album and grants the host and the couple only.
         [Fact]
         public void StorePhotoAlbumCreatesTheAlbumForTheHostAndTheCouple()
@@ -91,7 +79,7 @@ namespace PhotoAlbum.Tests
         [Fact]
         public void StorePhotoAlbumImgCopiesTheCoverFromTheSessionFolder()
         {
-            string lsSession = NewSessionFile("cover.jpg");
+            string lsSession = Sample.NewSession("cover.jpg");
 
             JObject reply = JObject.Parse(new PAWeb().StorePhotoAlbumImg(NewName(), Sample.OccCeremony, Sample.EventId, Sample.HostUserId, lsSession, "cover.jpg"));
 
@@ -107,7 +95,7 @@ namespace PhotoAlbum.Tests
         [Fact]
         public void StorePhotoAlbumImgRefusesANameThatClimbsOutOfTheSessionFolder()
         {
-            string lsSession = NewSessionFile("inside.jpg");
+            string lsSession = Sample.NewSession("inside.jpg");
             string lsName = Guid.NewGuid().ToString("N") + ".jpg";
             File.Copy(Path.Combine(Sample.Setting("Temp"), lsSession, "inside.jpg"), Path.Combine(Sample.Setting("Temp"), lsName));
 

@@ -29,18 +29,6 @@ namespace PhotoAlbum.Tests
             return dt.Rows.Cast<DataRow>().SingleOrDefault(dr => (string)dr["Image"] == vPhotoName);
         }
 
-        private static string NewSession(params string[] vFileNames)
-        {
-            string lsSession = "s" + Guid.NewGuid().ToString("N");
-            string lsPath = Path.Combine(Sample.Setting("Temp"), lsSession);
-            Directory.CreateDirectory(lsPath);
-            foreach (string lsName in vFileNames)
-            {
-                File.WriteAllBytes(Path.Combine(lsPath, lsName), Convert.FromBase64String(Sample.JpegBase64()));
-            }
-            return lsSession;
-        }
-
         [Theory]
         [InlineData(1)]
         [InlineData(3)]
@@ -149,7 +137,7 @@ namespace PhotoAlbum.Tests
         public void UploadAlbumPhotosCopiesTheSessionsFilesIntoTheAlbumFolder()
         {
             int liAlbumId = Sample.NewAlbum();
-            string lsSession = NewSession("a.jpg", "b.jpg");
+            string lsSession = Sample.NewSession("a.jpg", "b.jpg");
             PAWeb ocWeb = new PAWeb();
 
             Assert.Equal("1", (string)JObject.Parse(ocWeb.UploadAlbumPhotos(liAlbumId, "a.jpg", Sample.BenUserId, lsSession))["success"]);
@@ -165,7 +153,7 @@ namespace PhotoAlbum.Tests
         public void StoreAlbumPhotosWebCopiesTheSessionsFilesIntoTheAlbumFolder()
         {
             int liAlbumId = Sample.NewAlbum();
-            string lsSession = NewSession("a.jpg", "b.jpg");
+            string lsSession = Sample.NewSession("a.jpg", "b.jpg");
             PAXmlJson ocJson = new PAXmlJson();
 
             Assert.Equal("1", (string)JObject.Parse(ocJson.StoreAlbumPhotosWeb(liAlbumId, Sample.EventId, Sample.CaraUserId, lsSession, "a.jpg"))["success"]);
@@ -185,7 +173,7 @@ namespace PhotoAlbum.Tests
         public void SessionUploadsRefuseBadNamesAndSessions(bool vWeb, string vName, bool vBadSession, string vMessage)
         {
             int liAlbumId = Sample.NewAlbum();
-            string lsSession = vBadSession ? ".." : NewSession("a.jpg");
+            string lsSession = vBadSession ? ".." : Sample.NewSession("a.jpg");
             string lsJson = vWeb
                 ? new PAXmlJson().StoreAlbumPhotosWeb(liAlbumId, Sample.EventId, Sample.CaraUserId, lsSession, vName)
                 : new PAWeb().UploadAlbumPhotos(liAlbumId, vName, Sample.CaraUserId, lsSession);

@@ -90,6 +90,22 @@ namespace PhotoAlbum.Tests
             return lsPath;
         }
 
+        /// <summary>
+        /// A new session folder under the Temp setting holding a JPEG under each name, as the
+        /// upload page leaves it; returns the session id.
+        /// </summary>
+        public static string NewSession(params string[] vFileNames)
+        {
+            string lsSession = "s" + Guid.NewGuid().ToString("N");
+            string lsPath = Path.Combine(Setting("Temp"), lsSession);
+            Directory.CreateDirectory(lsPath);
+            foreach (string lsName in vFileNames)
+            {
+                File.WriteAllBytes(Path.Combine(lsPath, lsName), Convert.FromBase64String(JpegBase64()));
+            }
+            return lsSession;
+        }
+
         public static string Setting(string vKey)
         {
             return new Common.clsComman().GetFilePath(vKey);
