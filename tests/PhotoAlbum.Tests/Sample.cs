@@ -29,6 +29,21 @@ namespace PhotoAlbum.Tests
         public const int DanUserId = 107;
         public const int OutsiderUserId = 108;
 
+        /// <summary>
+        /// The image and session folders of the test config start empty on each run, since album
+        /// ids start over with a fresh database.
+        /// </summary>
+        static Sample()
+        {
+            foreach (string lsKey in new[] { "AlbumImage", "AlbumCoverImage", "Temp" })
+            {
+                if (Directory.Exists(Setting(lsKey)))
+                {
+                    Directory.Delete(Setting(lsKey), true);
+                }
+            }
+        }
+
         public static int GuestId(int vUserId)
         {
             return vUserId + 100;
