@@ -980,9 +980,8 @@ namespace PhotoAlbum
                 SqlDataReader rs = ocSql.ExecuteReader(con, CommandType.StoredProcedure, csp_name, arrParam);
                 while (rs.Read())
                 {
-                    // Only the date part is formatted, so every CreatedOn in this table holds
-                    // midnight of that day. The time of the comment is dropped.
-                    dtResult.Rows.Add(rs["Album_Id"], rs["User_Id"], rs["AlbumPhotoId"], rs["Photo_Name"], rs["Comment"], Convert.ToDateTime(rs["CreatedOn"]).ToString("yyyy-MM-dd"));
+                    // CreatedOn keeps the time of the comment to the second.
+                    dtResult.Rows.Add(rs["Album_Id"], rs["User_Id"], rs["AlbumPhotoId"], rs["Photo_Name"], rs["Comment"], Convert.ToDateTime(rs["CreatedOn"]).ToString("yyyy-MM-dd HH:mm:ss"));
                 }
                 rs.Close();
                 return dtResult;
@@ -1132,8 +1131,7 @@ namespace PhotoAlbum
                 SqlDataReader rs = ocSql.ExecuteReader(con, CommandType.StoredProcedure, csp_name, arrParam);
                 while (rs.Read())
                 {
-                    // The stored time is kept to the second here, unlike the top-likes list, which
-                    // keeps only the date.
+                    // The stored time is kept to the second here, as in the like lists.
                     dtResult.Rows.Add(rs["Id"], rs["Comment"], Convert.ToDateTime(rs["CreatedOn"]).ToString("yyyy-MM-dd HH:mm:ss"), rs["User_Id"], rs["FirstName"] + " " + rs["LastName"]);
                 }
                 rs.Close();
@@ -1525,9 +1523,8 @@ namespace PhotoAlbum
                 SqlDataReader rs = ocSql.ExecuteReader(con, CommandType.StoredProcedure, csp_name, arrParam);
                 while (rs.Read())
                 {
-                    // Only the date is kept, so CreatedOn is midnight of the day the like was
-                    // made.
-                    dtResult.Rows.Add(rs["Id"], rs["Like_Count"], Convert.ToDateTime(rs["CreatedOn"]).ToString("yyyy-MM-dd"), rs["User_Id"], rs["FirstName"] + " " + rs["LastName"]);
+                    // CreatedOn keeps the time of the like to the second.
+                    dtResult.Rows.Add(rs["Id"], rs["Like_Count"], Convert.ToDateTime(rs["CreatedOn"]).ToString("yyyy-MM-dd HH:mm:ss"), rs["User_Id"], rs["FirstName"] + " " + rs["LastName"]);
                 }
                 rs.Close();
                 return dtResult;
@@ -1693,9 +1690,8 @@ namespace PhotoAlbum
                 SqlDataReader rs = ocSql.ExecuteReader(con, CommandType.StoredProcedure, csp_name, arrParam);
                 while (rs.Read())
                 {
-                    // This is the full like list, with the same shape and date-only CreatedOn as
-                    // the top-3 list.
-                    dtResult.Rows.Add(rs["Id"], rs["Like_Count"], Convert.ToDateTime(rs["CreatedOn"]).ToString("yyyy-MM-dd"), rs["User_Id"], rs["FirstName"] + " " + rs["LastName"]);
+                    // This is the full like list, with the same shape and CreatedOn as the top-3 list.
+                    dtResult.Rows.Add(rs["Id"], rs["Like_Count"], Convert.ToDateTime(rs["CreatedOn"]).ToString("yyyy-MM-dd HH:mm:ss"), rs["User_Id"], rs["FirstName"] + " " + rs["LastName"]);
                 }
                 rs.Close();
                 return dtResult;

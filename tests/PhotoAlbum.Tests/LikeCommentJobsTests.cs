@@ -70,6 +70,7 @@ namespace PhotoAlbum.Tests
             Assert.Equal(new[] { "205", "204" }, likes.Select(l => (string)l["UserId"]));
             Assert.Equal("1", (string)likes[0]["LikeFlag"]);
             Assert.StartsWith(DateTime.Now.ToString("dd-MM-yyyy"), (string)likes[0]["LikeOn"]);
+            Assert.All(likes, l => Assert.Matches(Sample.JustNow, (string)l["Days"]));
 
             JArray likesWeb = (JArray)JObject.Parse(px.GetPhotoLikesWeb(liAlbum, liPhoto))["Likes"];
             Assert.Equal(new[] { "205", "204" }, likesWeb.Select(l => (string)l["UserId"]));
@@ -266,6 +267,7 @@ namespace PhotoAlbum.Tests
             Assert.Empty(photos[0]["PhotoComment"]);
             Assert.Empty(photos[1]["PhotoLike"]);
             Assert.Equal(new[] { "Mine" }, photos[1]["PhotoComment"].Select(c => (string)c["Comment"]));
+            Assert.Matches(Sample.JustNow, (string)photos[1]["PhotoComment"][0]["Days"]);
             Assert.EndsWith("/AlbumImage//" + liAlbum + "//" + (string)photos[0]["PhotoName"], (string)photos[0]["ImageURL"]);
         }
 

@@ -243,6 +243,7 @@ namespace PhotoAlbum.Tests
             Assert.Equal(vLikeFlag, (string)photo["LikeFlag"]);
             Assert.Equal(vLikeFlag, (string)xmlPhoto.Element("LikeFlag"));
             Assert.Equal(vDeleteFlag, (string)photo["Comments"][0]["DeleteFlag"]);
+            Assert.Matches(Sample.JustNow, (string)photo["Likes"][0]["Days"]);
             Assert.Equal(vDeleteFlag, (string)xmlPhoto.Descendants("DeleteFlag").Single());
             foreach (string lsFlag in new[] { "LikeFlag", "CommentFlag", "UploadFlag" })
             {

@@ -29,6 +29,9 @@ namespace PhotoAlbum.Tests
         public const int DanUserId = 107;
         public const int OutsiderUserId = 108;
 
+        /// <summary>What RelativeDatetime gives for a like or comment made a moment ago.</summary>
+        public const string JustNow = @"^(one second|\d+ seconds) ago$";
+
         /// <summary>
         /// The image and session folders of the test config start empty on each run, since album
         /// ids start over with a fresh database.
