@@ -416,7 +416,7 @@ namespace PhotoAlbum
                     }
                     else
                     {
-                        if (Convert.ToDateTime(temDt) != Convert.ToDateTime(vCreatedOn))
+                        if (temDt != vCreatedOn)
                         {
                             dictMain = new Dictionary<string, object>();
                             dictMain.Add("CreatedOn", vCreatedOn);
@@ -2015,7 +2015,7 @@ namespace PhotoAlbum
                         ImageUrl = temUrl + "//" + PhotoName;
                     }
 
-                    dt.Rows.Add(new object[] { "", PhotoId, PhotoName, ImageUrl, LikeCount, vComment, "", Convert.ToDateTime(CreatedOn).ToString("dd-MM-yyyy HH:mm:ss"), RelativeDatetime(CreatedOn), 1 });
+                    dt.Rows.Add(new object[] { "", PhotoId, PhotoName, ImageUrl, LikeCount, vComment, "", CreatedOn, RelativeDatetime(CreatedOn), 1 });
 
 
                 }
@@ -2048,7 +2048,7 @@ namespace PhotoAlbum
                         ImageUrl = temUrl + "//" + PhotoName;
                     }
 
-                    dt.Rows.Add(new object[] { UserName1, PhotoId, PhotoName, ImageUrl, "", "", CreatedBy, Convert.ToDateTime(CreatedOn).ToString("dd-MM-yyyy HH:mm:ss"), RelativeDatetime(CreatedOn), 2 });
+                    dt.Rows.Add(new object[] { UserName1, PhotoId, PhotoName, ImageUrl, "", "", CreatedBy, CreatedOn, RelativeDatetime(CreatedOn), 2 });
 
                 }
 
@@ -2173,7 +2173,7 @@ namespace PhotoAlbum
                         ImageUrl = temUrl + "//" + PhotoName;
                     }
 
-                    dt.Rows.Add(new object[] { "", PhotoId, PhotoName, ImageUrl, LikeCount, vComment, "", Convert.ToDateTime(CreatedOn).ToString("dd-MM-yyyy HH:mm:ss"), RelativeDatetime(CreatedOn), 1 });
+                    dt.Rows.Add(new object[] { "", PhotoId, PhotoName, ImageUrl, LikeCount, vComment, "", CreatedOn, RelativeDatetime(CreatedOn), 1 });
 
 
                 }
@@ -2208,7 +2208,7 @@ namespace PhotoAlbum
                         ImageUrl = temUrl + "//" + PhotoName;
                     }
 
-                    dt.Rows.Add(new object[] { UserName1, PhotoId, PhotoName, ImageUrl, "", "", CreatedBy, Convert.ToDateTime(CreatedOn).ToString("dd-MM-yyyy HH:mm:ss"), RelativeDatetime(CreatedOn), 2 });
+                    dt.Rows.Add(new object[] { UserName1, PhotoId, PhotoName, ImageUrl, "", "", CreatedBy, CreatedOn, RelativeDatetime(CreatedOn), 2 });
 
                 }
 

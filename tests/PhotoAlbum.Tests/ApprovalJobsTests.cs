@@ -97,7 +97,7 @@ namespace PhotoAlbum.Tests
             int vAliceOld = Sample.NewPhoto(vAlbumId, Sample.AliceUserId);
             int vBenOld = Sample.NewPhoto(vAlbumId, Sample.BenUserId);
             int vAliceNew = Sample.NewPhoto(vAlbumId, Sample.AliceUserId);
-            // Days above 12, so a month-first reading of the dd-MM-yyyy text would throw.
+            // Days above 12, which a month-first culture cannot read as dd-MM-yyyy.
             Assert.True(ocPhoto.StorePhotoPublishAppr(vAliceOld, Pending, Sample.GuestId(Sample.AliceUserId), new DateTime(2024, 11, 13, 9, 0, 0)) > 0);
             Assert.True(ocPhoto.StorePhotoPublishAppr(vBenOld, Pending, Sample.GuestId(Sample.BenUserId), new DateTime(2024, 11, 13, 10, 0, 0)) > 0);
             Assert.True(ocPhoto.StorePhotoPublishAppr(vAliceNew, Pending, Sample.GuestId(Sample.AliceUserId), new DateTime(2024, 11, 25, 8, 0, 0)) > 0);
@@ -106,6 +106,8 @@ namespace PhotoAlbum.Tests
             Assert.Equal(new[] { "25-11-2024", "13-11-2024" }, byDay.Select(g => (string)g["CreatedOn"]));
             Assert.Equal(new[] { vAliceNew }, byDay[0]["Data"].Select(r => (int)r["AlbumPhotosId"]));
             Assert.Equal(new[] { vBenOld, vAliceOld }, byDay[1]["Data"].Select(r => (int)r["AlbumPhotosId"]));
+            JArray byDayUS = (JArray)Sample.InCulture("en-US", () => HostList(vAlbumId, All))["data"];
+            Assert.Equal(new[] { "25-11-2024", "13-11-2024" }, byDayUS.Select(g => (string)g["CreatedOn"]));
 
             JArray byUploader = (JArray)HostList(vAlbumId, Pending, 1)["data"];
             Assert.Equal(new[] { "Alice Archer", "Ben Baker" }, byUploader.Select(g => (string)g["CreatedName"]));

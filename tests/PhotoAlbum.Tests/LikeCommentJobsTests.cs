@@ -285,10 +285,10 @@ namespace PhotoAlbum.Tests
             int liAlbum = AliceActivity(out liLiked, out liCommented, out liOwn);
             PAXmlJson px = new PAXmlJson();
 
-            string lsJson = vActivityLog
+            Func<string> job = () => vActivityLog
                 ? px.GetAlbumUserViewActivityLog(liAlbum, Ev, Sample.GuestId(Alice))
                 : px.GetAlbumUserViewNew(liAlbum, Ev, Alice);
-            JObject json = JObject.Parse(lsJson);
+            JObject json = JObject.Parse(job());
 
             Assert.Equal("Alice Archer", (string)json["UserName"]);
             Assert.Equal("1", (string)json["PhotoCount"]);
@@ -298,6 +298,9 @@ namespace PhotoAlbum.Tests
             Assert.Equal(Alice.ToString(), (string)upload["CreatedBy"]);
             Assert.Equal("Alice Archer", (string)upload["UserName"]);
             Assert.All(json["LikeComment"], e => Assert.EndsWith("seconds ago", (string)e["Days"]));
+            // A month-first server gives the same dd-MM-yyyy times in the same order.
+            JObject jsonUS = JObject.Parse(Sample.InCulture("en-US", job));
+            Assert.Equal(json["LikeComment"].Select(e => (string)e["CreatedOn"]), jsonUS["LikeComment"].Select(e => (string)e["CreatedOn"]));
         }
 
         [Fact]

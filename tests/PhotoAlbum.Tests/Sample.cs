@@ -1,7 +1,9 @@
 using System;
 using System.Drawing;
 using System.Drawing.Imaging;
+using System.Globalization;
 using System.IO;
+using System.Threading;
 using Newtonsoft.Json.Linq;
 using PhotoAlbum;
 
@@ -122,6 +124,23 @@ namespace PhotoAlbum.Tests
                 File.WriteAllBytes(Path.Combine(lsPath, lsName), Convert.FromBase64String(JpegBase64()));
             }
             return lsSession;
+        }
+
+        /// <summary>
+        /// Runs the job under the named culture, as on a server set to it, and gives its result.
+        /// </summary>
+        public static T InCulture<T>(string vCulture, Func<T> vJob)
+        {
+            CultureInfo ocCulture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo(vCulture);
+            try
+            {
+                return vJob();
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = ocCulture;
+            }
         }
 
         public static string Setting(string vKey)
