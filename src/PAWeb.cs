@@ -672,7 +672,7 @@ namespace PhotoAlbum
                 String lsXml = ocPhotoxml.StoreAlbumAccessAll_New(vAlbumId, EventId, UserId, "", 0,"");
                 if (lsXml == String.Empty)
                 {
-                    throw (new System.Exception(ocPhoto.ErrorLog));
+                    throw (new System.Exception(ocPhotoxml.ErrorLog));
                 }
                 //Read the result and convert it to json object
                 String success = string.Empty;

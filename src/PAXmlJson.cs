@@ -1122,7 +1122,7 @@ namespace PhotoAlbum
                         int UserId = Convert.ToInt32(dr["UserId"]);
                         string UserName = Convert.ToString(dr["UserName"]);
                         int UId = ocPhoto.GetUserEventsIdForRole(UserId, vEventId);
-                        if (vGuestId == 0)
+                        if (UId == 0)
                         {
                             if (ocPhoto.ErrorFlag)
                             {
@@ -1155,7 +1155,7 @@ namespace PhotoAlbum
                         int UserId = Convert.ToInt32(dr["UserId"]);
                         string UserName = Convert.ToString(dr["UserName"]);
                         int UId = ocPhoto.GetUserEventsIdForRole(UserId, vEventId);
-                        if (vGuestId == 0)
+                        if (UId == 0)
                         {
                             if (ocPhoto.ErrorFlag)
                             {
@@ -1420,7 +1420,7 @@ namespace PhotoAlbum
                         {
                             string aafilepath = vImgPath + "//" + vAlbumId + "//" + vPhotoName;
 
-                            Image imgd = Base64ToImage(vBaseImage);
+                            using (Image imgd = Base64ToImage(vBaseImage))
                             using (Bitmap bmp2 = new Bitmap(imgd))
                             {
                                 using (Bitmap objBitmap1 = new Bitmap(bmp2))
@@ -1471,7 +1471,7 @@ namespace PhotoAlbum
                             string vImage = vImg + vBaseImage;
                             string aafilepath = vImgPath + "//" + vAlbumId + "//" + vPhotoName;
 
-                            Image img = Base64ToImage(vImage);
+                            using (Image img = Base64ToImage(vImage))
                             using (Bitmap bmp2 = new Bitmap(img))
                             {
                                 using (Bitmap objBitmap1 = new Bitmap(bmp2))
@@ -1512,7 +1512,7 @@ namespace PhotoAlbum
                 bool res1 = ocPhoto.DeleteTampImgData(IdString);
                 if (!res1)
                 {
-                    throw new Exception(ocPhoto.ErrorLog);
+                    ex = new Exception(ex.Message + " " + ocPhoto.ErrorLog);
                 }
                 cErrorFlag = true;
                 cErrorLog = "StoreAlbumPhoto :" + ex.Message;
@@ -1642,7 +1642,7 @@ namespace PhotoAlbum
 
                             string aafilepath = vImgPath + "//" + vAlbumId + "//" + vCoverImage;
 
-                            Image imgd = Base64ToImage(vBaseImage);
+                            using (Image imgd = Base64ToImage(vBaseImage))
                             using (Bitmap bmp2 = new Bitmap(imgd))
                             {
                                 using (Bitmap objBitmap1 = new Bitmap(bmp2))
@@ -1694,7 +1694,7 @@ namespace PhotoAlbum
                             string vImage = vImg + vBaseImage;
                             string aafilepath = vImgPath + "//" + vAlbumId + "//" + vCoverImage;
 
-                            Image img = Base64ToImage(vImage);
+                            using (Image img = Base64ToImage(vImage))
                             using (Bitmap bmp2 = new Bitmap(img))
                             {
                                 using (Bitmap objBitmap1 = new Bitmap(bmp2))
@@ -1735,7 +1735,7 @@ namespace PhotoAlbum
                 bool res1 = ocPhoto.DeleteTampImgData(IdString);
                 if (!res1)
                 {
-                    throw new Exception(ocPhoto.ErrorLog);
+                    ex = new Exception(ex.Message + " " + ocPhoto.ErrorLog);
                 }
                 cErrorFlag = true;
                 cErrorLog = "StoreAlbumCoverImage :" + ex.Message;

@@ -309,8 +309,7 @@ namespace PhotoAlbum
         {
             try
             {
-                // This method does not call ClearErrors first. If an earlier call left ErrorFlag
-                // and ErrorLog set, they stay set after a successful call here.
+                ClearErrors();
                 var vChkFlg = false;
                 vChkFlg = ocPADB.DeleteTampImgData(vIdStr);
                 if (!vChkFlg)
@@ -371,8 +370,7 @@ namespace PhotoAlbum
         {
             try
             {
-                // This method does not call ClearErrors, so ErrorFlag and ErrorLog from a previous
-                // call remain on success.
+                ClearErrors();
                 var vChkFlg = false;
                 vChkFlg = ocPADB.StoreTampImageData(vIdStr, ImgData);
                 if (!vChkFlg)
@@ -430,8 +428,7 @@ namespace PhotoAlbum
         {
             try
             {
-                // ClearErrors is not called here, so a success does not reset an earlier ErrorFlag
-                // or ErrorLog.
+                ClearErrors();
                 DataTable vDtbl = ocPADB.GetAlbumUserLikeCount(vAlbumId, vEventId, vUserEventId);
                 if (vDtbl == null)
                 {
@@ -450,8 +447,7 @@ namespace PhotoAlbum
         {
             try
             {
-                // No ClearErrors call here either. State from a prior failing call survives a
-                // successful call.
+                ClearErrors();
                 DataTable vDtbl = ocPADB.GetAlbumUserCommentCount(vAlbumId, vEventId, vUserEventId);
                 if (vDtbl == null)
                 {
