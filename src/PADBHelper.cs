@@ -574,8 +574,8 @@ namespace PhotoAlbum
                 arrParam[3].Value = System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
                 // The new photo id comes back as the scalar result. A null result converts to 0,
                 // as does a failure.
-                int AlPsId = Convert.ToInt32(ocSql.ExecuteScalar(ocSql.connString(), CommandType.StoredProcedure, csp_name, arrParam));
-                return AlPsId;
+                int vAlbumPhotoId = Convert.ToInt32(ocSql.ExecuteScalar(ocSql.connString(), CommandType.StoredProcedure, csp_name, arrParam));
+                return vAlbumPhotoId;
             }
             catch (Exception ex)
             {
@@ -2164,8 +2164,8 @@ namespace PhotoAlbum
                 arrParam[1].Value = vGroupName;
                 // The group id for the name comes back as the scalar result. A null result,
                 // meaning no such group, becomes 0, the same value as on failure.
-                int _PhotoCount = Convert.ToInt32(ocSql.ExecuteScalar(ocSql.connString(), CommandType.StoredProcedure, csp_name, arrParam));
-                return _PhotoCount;
+                int vGroupId = Convert.ToInt32(ocSql.ExecuteScalar(ocSql.connString(), CommandType.StoredProcedure, csp_name, arrParam));
+                return vGroupId;
             }
             catch (Exception ex)
             {
@@ -2199,7 +2199,7 @@ namespace PhotoAlbum
                 arrParam[3] = new SqlParameter("@CreatedOn", SqlDbType.DateTime);
                 // This uses the caller's date, not the server clock, so callers control the stored
                 // time. It is still sent at whole-second precision.
-                arrParam[3].Value = Convert.ToDateTime(vCurrDate).ToString("yyyy-MM-dd HH:mm:ss");
+                arrParam[3].Value = vCurrDate.ToString("yyyy-MM-dd HH:mm:ss");
                 // The id of the new approval request comes back as the scalar. A null result or a
                 // failure both give 0.
                 int AlbumPhotoAppvID = Convert.ToInt32(ocSql.ExecuteScalar(ocSql.connString(), CommandType.StoredProcedure, csp_name, arrParam));

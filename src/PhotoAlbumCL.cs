@@ -101,8 +101,7 @@ namespace PhotoAlbum
             try
             {
                 ClearErrors();
-                var vChkFlg = false;
-                vChkFlg = ocPADB.DeleteAlbumImage(vAlbumId, vPhotoId, vUserId);
+                var vChkFlg = ocPADB.DeleteAlbumImage(vAlbumId, vPhotoId, vUserId);
                 // A false result always counts as failure here, whether or not the helper set its
                 // own flag.
                 if (!vChkFlg)
@@ -123,8 +122,7 @@ namespace PhotoAlbum
             try
             {
                 ClearErrors();
-                var vChkFlg = false;
-                vChkFlg = ocPADB.UpdateAlbumDet(vAlbumId, vImageName, vUserId);
+                var vChkFlg = ocPADB.UpdateAlbumDet(vAlbumId, vImageName, vUserId);
                 if (!vChkFlg)
                 {
                     throw new Exception(ocPADB.ErrorLog);
@@ -143,8 +141,7 @@ namespace PhotoAlbum
             try
             {
                 ClearErrors();
-                var vChkFlg = false;
-                vChkFlg = ocPADB.UpdateAlbumDetails(vAlbumId, vAlbumName, vUserId);
+                var vChkFlg = ocPADB.UpdateAlbumDetails(vAlbumId, vAlbumName, vUserId);
                 if (!vChkFlg)
                 {
                     throw new Exception(ocPADB.ErrorLog);
@@ -246,8 +243,7 @@ namespace PhotoAlbum
             try
             {
                 ClearErrors();
-                var vChkFlg = false;
-                vChkFlg = ocPADB.StoreAlbumAccess(vAlbumId, vGuestId, vEventId, vUserId);
+                var vChkFlg = ocPADB.StoreAlbumAccess(vAlbumId, vGuestId, vEventId, vUserId);
                 if (!vChkFlg)
                 {
                     throw new Exception(ocPADB.ErrorLog);
@@ -270,8 +266,7 @@ namespace PhotoAlbum
             try
             {
                 ClearErrors();
-                var vChkFlg = false;
-                vChkFlg = ocPADB.StoreAlbumLikeComment(vAlbumId, vGuestId, vLike, vAlbumPhotoId);
+                var vChkFlg = ocPADB.StoreAlbumLikeComment(vAlbumId, vGuestId, vLike, vAlbumPhotoId);
                 if (!vChkFlg)
                 {
                     throw new Exception(ocPADB.ErrorLog);
@@ -290,8 +285,7 @@ namespace PhotoAlbum
             try
             {
                 ClearErrors();
-                var vChkFlg = false;
-                vChkFlg = ocPADB.StoreAlbumComment(vAlbumId, vGuestId, vComment, vAlbumPhotoId);
+                var vChkFlg = ocPADB.StoreAlbumComment(vAlbumId, vGuestId, vComment, vAlbumPhotoId);
                 if (!vChkFlg)
                 {
                     throw new Exception(ocPADB.ErrorLog);
@@ -310,8 +304,7 @@ namespace PhotoAlbum
             try
             {
                 ClearErrors();
-                var vChkFlg = false;
-                vChkFlg = ocPADB.DeleteTampImgData(vIdStr);
+                var vChkFlg = ocPADB.DeleteTampImgData(vIdStr);
                 if (!vChkFlg)
                 {
                     throw new Exception(ocPADB.ErrorLog);
@@ -351,8 +344,7 @@ namespace PhotoAlbum
             try
             {
                 ClearErrors();
-                var vChkFlg = false;
-                vChkFlg = ocPADB.StoreAlbumCoverImage(vAlbumId, vCoverImage, vCreatedBy);
+                var vChkFlg = ocPADB.StoreAlbumCoverImage(vAlbumId, vCoverImage, vCreatedBy);
                 if (!vChkFlg)
                 {
                     throw new Exception(ocPADB.ErrorLog);
@@ -371,8 +363,7 @@ namespace PhotoAlbum
             try
             {
                 ClearErrors();
-                var vChkFlg = false;
-                vChkFlg = ocPADB.StoreTampImageData(vIdStr, ImgData);
+                var vChkFlg = ocPADB.StoreTampImageData(vIdStr, ImgData);
                 if (!vChkFlg)
                 {
                     throw new Exception(ocPADB.ErrorLog);
@@ -942,12 +933,12 @@ namespace PhotoAlbum
                 return null;
             }
         }
-        public DataTable GetUserGroupAccess(int vTableId, int eventid)
+        public DataTable GetUserGroupAccess(int vUserId, int eventid)
         {
             try
             {
                 ClearErrors();
-                DataTable vDtbl = ocPADB.GetUserGroupAccess(vTableId, eventid);
+                DataTable vDtbl = ocPADB.GetUserGroupAccess(vUserId, eventid);
                 if (vDtbl == null)
                 {
                     throw new Exception(ocPADB.ErrorLog);
@@ -991,8 +982,7 @@ namespace PhotoAlbum
             try
             {
                 ClearErrors();
-                var vChkFlg = false;
-                vChkFlg = ocPADB.StoreAlbumNoAccess(vAlbumId, vGuestId, vEventId, vUserId);
+                var vChkFlg = ocPADB.StoreAlbumNoAccess(vAlbumId, vGuestId, vEventId, vUserId);
                 if (!vChkFlg)
                 {
                     throw new Exception(ocPADB.ErrorLog);
@@ -1011,8 +1001,7 @@ namespace PhotoAlbum
             try
             {
                 ClearErrors();
-                var vChkFlg = false;
-                vChkFlg = ocPADB.StoreAlbumPhotosWeb(vAlbumId, vPhotoName, vCreatedBy);
+                var vChkFlg = ocPADB.StoreAlbumPhotosWeb(vAlbumId, vPhotoName, vCreatedBy);
                 if (!vChkFlg)
                 {
                     throw new Exception(ocPADB.ErrorLog);
@@ -1077,8 +1066,7 @@ namespace PhotoAlbum
             try
             {
                 ClearErrors();
-                var vChkFlg = false;
-                vChkFlg = ocPADB.DeleteAlbumPhotosWeb(vAlbumId, vPhotoId, vCreatedBy);
+                var vChkFlg = ocPADB.DeleteAlbumPhotosWeb(vAlbumId, vPhotoId, vCreatedBy);
                 if (!vChkFlg)
                 {
                     throw new Exception(ocPADB.ErrorLog);
