@@ -75,8 +75,7 @@ namespace PhotoAlbum
         /// </summary>
         private String giveJson(object convertme)
         {
-            String stromleka = JsonConvert.ExportToString(convertme);
-            return stromleka;
+            return JsonConvert.ExportToString(convertme);
         }
 
         /// <summary>
@@ -163,7 +162,7 @@ namespace PhotoAlbum
                     }
 
                     XmlElement nodeImageURL = xmldoc.CreateElement("ImageURL");
-                    nodeImageURL.InnerText = Convert.ToString(lsFile);
+                    nodeImageURL.InnerText = lsFile;
                     nodeAlbum.AppendChild(nodeImageURL);
 
                     //Album cover image
@@ -177,7 +176,7 @@ namespace PhotoAlbum
                     }
                     if (PhotoPath != "")
                     {
-                        nodeImageURL.InnerText = Convert.ToString(PhotoPath);
+                        nodeImageURL.InnerText = PhotoPath;
                     }
 
                     //like details
@@ -467,7 +466,7 @@ namespace PhotoAlbum
                 DataTable dtGroupName = dtAlbumuserAccess.DefaultView.ToTable(true, "GroupId", "GroupName");
 
                 //for each group 
-                int lsUserTotalCount = 0;
+                int liUserTotalCount = 0;
                 foreach (DataRow drGroupName in dtGroupName.Rows)
                 {
                     int vGroupId = Convert.ToInt32(drGroupName["GroupId"]);
@@ -495,7 +494,7 @@ namespace PhotoAlbum
                                 // operand is a plain comparison.
                                 if (vLikeFlag != 0 & vCommentFlag != 0 & vUploadFlag != 0)
                                 {
-                                    lsUserTotalCount++;
+                                    liUserTotalCount++;
                                 }
                             }
                             XmlElement nodeAlbum = xmldoc.CreateElement("Group");
@@ -507,7 +506,7 @@ namespace PhotoAlbum
                             nodeAlbum.AppendChild(nodeGroupId);
 
                             XmlElement nodeGroupName = xmldoc.CreateElement("GroupName");
-                            nodeGroupName.InnerText = Convert.ToString(vGroupName);
+                            nodeGroupName.InnerText = vGroupName;
                             nodeAlbum.AppendChild(nodeGroupName);
 
                             //user id 
@@ -559,7 +558,7 @@ namespace PhotoAlbum
 
                 //Add the total count of users outside the couple group that have like, comment and upload access
                 XmlElement nodeTotalUser = xmldoc.CreateElement("AccessCount");
-                nodeTotalUser.InnerText = Convert.ToString(lsUserTotalCount);
+                nodeTotalUser.InnerText = Convert.ToString(liUserTotalCount);
                 node.AppendChild(nodeTotalUser);
 
                 //save the file
@@ -600,21 +599,21 @@ namespace PhotoAlbum
                     // The temp files are kept per session. Example: Temp root "T", session "s1"
                     // and name "a.jpg" give "T/s1/a.jpg".
                     TempFolderPath = TempRootPath + "/" + sessionId;
-                    String VenuePath = FOLDER_NAME + "/" + Convert.ToString(vAlbumId);
+                    String AlbumFolderPath = FOLDER_NAME + "/" + Convert.ToString(vAlbumId);
                     // The destination folder is keyed by album id and created on demand.
                     // CreateDirectory also builds any missing parent folders.
-                    if (!System.IO.Directory.Exists(VenuePath))
+                    if (!System.IO.Directory.Exists(AlbumFolderPath))
                     {
-                        System.IO.Directory.CreateDirectory(VenuePath);
+                        System.IO.Directory.CreateDirectory(AlbumFolderPath);
                     }
 
-                    String sPath = VenuePath + "/" + vPhotoName;
+                    String sPath = AlbumFolderPath + "/" + vPhotoName;
                     String Tempname = TempFolderPath + "/" + vPhotoName;
                     // All three checks must pass before any copy is made. The name must stay
                     // inside the temp root and inside this session's folder, and the destination
                     // must stay inside the album folder, so a name containing ".." or a rooted
                     // path is rejected.
-                    if (!IsWithinFolder(TempRootPath, Tempname) || !IsWithinFolder(TempFolderPath, Tempname) || !IsWithinFolder(VenuePath, sPath))
+                    if (!IsWithinFolder(TempRootPath, Tempname) || !IsWithinFolder(TempFolderPath, Tempname) || !IsWithinFolder(AlbumFolderPath, sPath))
                     {
                         throw (new System.Exception("Invalid file name."));
                     }
@@ -669,15 +668,15 @@ namespace PhotoAlbum
 
                 //give grant access to all 
 
-                String lsXml = ocPhotoxml.StoreAlbumAccessAll_New(vAlbumId, EventId, UserId, "", 0,"");
-                if (lsXml == String.Empty)
+                String lsJson = ocPhotoxml.StoreAlbumAccessAll_New(vAlbumId, EventId, UserId, "", 0,"");
+                if (lsJson == String.Empty)
                 {
                     throw (new System.Exception(ocPhotoxml.ErrorLog));
                 }
                 //Read the result and convert it to json object
                 String success = string.Empty;
                 String data = string.Empty;
-                JsonObject reader = JsonConvert.Import<JsonObject>(lsXml);
+                JsonObject reader = JsonConvert.Import<JsonObject>(lsJson);
                 // Missing keys leave success and data empty. Only an explicit "0" counts as
                 // failure, so any other reply is taken as success.
                 if (reader.Contains("success"))
@@ -897,18 +896,18 @@ namespace PhotoAlbum
                     FOLDER_NAME = ocComm.GetFilePath("AlbumImage");
                     String TempRootPath = ocComm.GetFilePath("Temp");
                     TempFolderPath = TempRootPath + "/" + sessionId;
-                    String VenuePath = FOLDER_NAME + "/" + Convert.ToString(vAlbumId);
-                    if (!System.IO.Directory.Exists(VenuePath))
+                    String AlbumFolderPath = FOLDER_NAME + "/" + Convert.ToString(vAlbumId);
+                    if (!System.IO.Directory.Exists(AlbumFolderPath))
                     {
-                        System.IO.Directory.CreateDirectory(VenuePath);
+                        System.IO.Directory.CreateDirectory(AlbumFolderPath);
                     }
 
-                    String sPath = VenuePath + "/" + ImgName;
+                    String sPath = AlbumFolderPath + "/" + ImgName;
                     String Tempname = TempFolderPath + "/" + ImgName;
                     // These are the same three containment checks as for cover images: inside the
                     // temp root, inside this session's folder, and a destination inside the album
                     // folder.
-                    if (!IsWithinFolder(TempRootPath, Tempname) || !IsWithinFolder(TempFolderPath, Tempname) || !IsWithinFolder(VenuePath, sPath))
+                    if (!IsWithinFolder(TempRootPath, Tempname) || !IsWithinFolder(TempFolderPath, Tempname) || !IsWithinFolder(AlbumFolderPath, sPath))
                     {
                         throw (new System.Exception("Invalid file name."));
                     }
@@ -920,10 +919,10 @@ namespace PhotoAlbum
                     }
 
                     //Store image in album photos
-                    int lsImageCount = ocPhoto.StoreAlbumPhotos(vAlbumId, ImgName, vUserId);
-                    // The call returns a count, and 0 is taken to mean the photo row was not
-                    // stored.
-                    if (lsImageCount == 0)
+                    int liAlbumPhotoId = ocPhoto.StoreAlbumPhotos(vAlbumId, ImgName, vUserId);
+                    // The call returns the new photo's id, and 0 is taken to mean the photo row
+                    // was not stored.
+                    if (liAlbumPhotoId == 0)
                     {
                         throw (new System.Exception(ocPhoto.ErrorLog));
                     }

@@ -54,7 +54,7 @@ namespace PhotoAlbum
         #endregion
 
         Common.clsComman ocComm = new Common.clsComman();
-        ErrorHandler.ErrorHandlerClass ocErrror = new ErrorHandler.ErrorHandlerClass();
+        ErrorHandler.ErrorHandlerClass ocError = new ErrorHandler.ErrorHandlerClass();
         PhotoAlbumCL ocPhoto;
         Guest.Guest ocGuest;
         public PAXmlJson()
@@ -65,9 +65,7 @@ namespace PhotoAlbum
 
         private string giveJson(object convertme)
         {
-            String esJson;
-            esJson = Jayrock.Json.Conversion.JsonConvert.ExportToString(convertme);
-            return esJson;
+            return Jayrock.Json.Conversion.JsonConvert.ExportToString(convertme);
         }
 
         private enum PhotoApprovalReqStatus
@@ -142,8 +140,7 @@ namespace PhotoAlbum
                         for (int i = 0; i <= Photo.Length - 1; i++)
                         {
                             //Photo[i] = 1935_1
-                            string st = Convert.ToString(Photo[i]);
-                            string[] Appr = st.Split('_');
+                            string[] Appr = Photo[i].Split('_');
                             int PhPubAppId = Convert.ToInt32(Appr[0]);
                             int ReqStatus = Convert.ToInt32(Appr[1]);
 
@@ -207,8 +204,8 @@ namespace PhotoAlbum
                             //Photo[i] = 1935
                             int PhPubAppId = Convert.ToInt32(Photo[i]);
 
-                            bool resStrAppActLog = ocPhoto.DeleteAlbumImage(vAlbumId, PhPubAppId, vUserId);
-                            if (!resStrAppActLog)
+                            bool res = ocPhoto.DeleteAlbumImage(vAlbumId, PhPubAppId, vUserId);
+                            if (!res)
                             {
                                 if (ocPhoto.ErrorFlag)
                                 {
@@ -292,7 +289,7 @@ namespace PhotoAlbum
                 string temDt = Convert.ToDateTime("1900-01-01").ToString("yyyy-MM-dd");
                 List<Dictionary<string, object>> json = new List<Dictionary<string, object>>();
                 Dictionary<string, object> dictMain;
-                List<Dictionary<string, object>> jsons = null; ;
+                List<Dictionary<string, object>> jsons = null;
                 Dictionary<string, object> dictSub;
                 foreach (DataRow dr in dt.Rows)
                 {
@@ -380,7 +377,7 @@ namespace PhotoAlbum
                 string temDt = Convert.ToDateTime("01-01-1900").ToString("dd-MM-yyyy");
                 List<Dictionary<string, object>> json = new List<Dictionary<string, object>>();
                 Dictionary<string, object> dictMain;
-                List<Dictionary<string, object>> jsons = null; ;
+                List<Dictionary<string, object>> jsons = null;
                 Dictionary<string, object> dictSub;
                 foreach (DataRow dr in dt.Rows)
                 {
@@ -799,7 +796,7 @@ namespace PhotoAlbum
                         string temUrl = ocComm.GetURL() + "Eventimage//" + OccId;
                         ImageUrl = temUrl + "//" + OccImage;
                     }
-                    dict.Add("ImageURL", Convert.ToString(ImageUrl));
+                    dict.Add("ImageURL", ImageUrl);
 
                     string CoverImage = Convert.ToString(dr["CoverImage"]);
                     string CoverImageUrl = string.Empty;
@@ -808,7 +805,7 @@ namespace PhotoAlbum
                         string temUrl = ocComm.GetURL() + "AlbumCoverImage//" + AlbumId;
                         CoverImageUrl = temUrl + "//" + CoverImage;
                     }
-                    dict.Add("CoverImageURL", Convert.ToString(CoverImageUrl));
+                    dict.Add("CoverImageURL", CoverImageUrl);
 
                     int LikeCount = ocPhoto.GetAlbuLikeCount(AlbumId);
                     if (LikeCount == 0)
@@ -935,7 +932,7 @@ namespace PhotoAlbum
                         string temUrl = ocComm.GetURL() + "AlbumImage//" + AlbumId;
                         ImageUrl = temUrl + "//" + PhotoName;
                     }
-                    dict.Add("ImageURL", Convert.ToString(ImageUrl));
+                    dict.Add("ImageURL", ImageUrl);
 
                     int LikeFlag = ocPhoto.CheckPhotoLikeOrNot(vAlbumId, AlbumPhotoId, vGuestId);
                     if (LikeFlag == 0)
@@ -1418,14 +1415,14 @@ namespace PhotoAlbum
                     {
                         if (vPhotoName != "")
                         {
-                            string aafilepath = vImgPath + "//" + vAlbumId + "//" + vPhotoName;
+                            string imagefilepath = vImgPath + "//" + vAlbumId + "//" + vPhotoName;
 
                             using (Image imgd = Base64ToImage(vBaseImage))
                             using (Bitmap bmp2 = new Bitmap(imgd))
                             {
                                 using (Bitmap objBitmap1 = new Bitmap(bmp2))
                                 {
-                                    objBitmap1.Save(aafilepath, ImageFormat.Jpeg);
+                                    objBitmap1.Save(imagefilepath, ImageFormat.Jpeg);
                                 }
                             }
 
@@ -1469,14 +1466,14 @@ namespace PhotoAlbum
                         if (vPhotoName != "")
                         {
                             string vImage = vImg + vBaseImage;
-                            string aafilepath = vImgPath + "//" + vAlbumId + "//" + vPhotoName;
+                            string imagefilepath = vImgPath + "//" + vAlbumId + "//" + vPhotoName;
 
                             using (Image img = Base64ToImage(vImage))
                             using (Bitmap bmp2 = new Bitmap(img))
                             {
                                 using (Bitmap objBitmap1 = new Bitmap(bmp2))
                                 {
-                                    objBitmap1.Save(aafilepath, ImageFormat.Jpeg);
+                                    objBitmap1.Save(imagefilepath, ImageFormat.Jpeg);
                                 }
                             }
 
@@ -1529,29 +1526,29 @@ namespace PhotoAlbum
             {
                 ClearErrors();
 
-                ocErrror.GetErrorMessage("PhotoAlbumb =>", "Wedding");
+                ocError.GetErrorMessage("PhotoAlbumb =>", "Wedding");
 
 
-                int afa = 0;
-                int res11 = ocGuest.GetUserEventsIdForRole(vCreatedBy, vEventId);
-                if (res11 == 0)
+                int vReqStatus = (int)PhotoApprovalReqStatus.Pending;
+                int vUserEventsId = ocGuest.GetUserEventsIdForRole(vCreatedBy, vEventId);
+                if (vUserEventsId == 0)
                 {
                     if (ocGuest.ErrorFlag)
                     {
                         throw new Exception(ocGuest.ErrorLog);
                     }
                 }
-                int pfa = ocGuest.GetUserEventRole(vCreatedBy, vEventId);
-                if (pfa == 0)
+                int vRoleId = ocGuest.GetUserEventRole(vCreatedBy, vEventId);
+                if (vRoleId == 0)
                 {
                     if (ocGuest.ErrorFlag)
                     {
                         throw new Exception(ocGuest.ErrorLog);
                     }
                 }
-                if (pfa == 1)
+                if (vRoleId == 1)
                 {
-                    afa = 1;
+                    vReqStatus = (int)PhotoApprovalReqStatus.Approve;
                 }
                 int vGuestId = ocGuest.GetUserEventsIdForRole(vCreatedBy, vEventId);
                 if (vGuestId == 0)
@@ -1569,7 +1566,7 @@ namespace PhotoAlbum
 
                 if (PhotoPubApprId > 0)
                 {
-                    bool res = StorePhotoPublishAppr(PhotoPubApprId, afa, vCreatedBy, vEventId);
+                    bool res = StorePhotoPublishAppr(PhotoPubApprId, vReqStatus, vCreatedBy, vEventId);
                     if (!res)
                     {
                         if (ErrorFlag)
@@ -1588,7 +1585,7 @@ namespace PhotoAlbum
                 cErrorFlag = true;
                 cErrorLog = "StoreAlbumImage :" + ex.Message;
 
-                ocErrror.GetErrorMessage("ErrorLog =>" + ErrorLog, "Wedding");
+                ocError.GetErrorMessage("ErrorLog =>" + ErrorLog, "Wedding");
 
 
                 Dictionary<string, string> returning = new Dictionary<string, string>();
@@ -1640,14 +1637,14 @@ namespace PhotoAlbum
                         if (vCoverImage != "")
                         {
 
-                            string aafilepath = vImgPath + "//" + vAlbumId + "//" + vCoverImage;
+                            string imagefilepath = vImgPath + "//" + vAlbumId + "//" + vCoverImage;
 
                             using (Image imgd = Base64ToImage(vBaseImage))
                             using (Bitmap bmp2 = new Bitmap(imgd))
                             {
                                 using (Bitmap objBitmap1 = new Bitmap(bmp2))
                                 {
-                                    objBitmap1.Save(aafilepath, ImageFormat.Jpeg);
+                                    objBitmap1.Save(imagefilepath, ImageFormat.Jpeg);
                                 }
                             }
 
@@ -1692,14 +1689,14 @@ namespace PhotoAlbum
                         {
 
                             string vImage = vImg + vBaseImage;
-                            string aafilepath = vImgPath + "//" + vAlbumId + "//" + vCoverImage;
+                            string imagefilepath = vImgPath + "//" + vAlbumId + "//" + vCoverImage;
 
                             using (Image img = Base64ToImage(vImage))
                             using (Bitmap bmp2 = new Bitmap(img))
                             {
                                 using (Bitmap objBitmap1 = new Bitmap(bmp2))
                                 {
-                                    objBitmap1.Save(aafilepath, ImageFormat.Jpeg);
+                                    objBitmap1.Save(imagefilepath, ImageFormat.Jpeg);
                                 }
                             }
 
@@ -1799,7 +1796,7 @@ namespace PhotoAlbum
                         string temUrl = ocComm.GetURL() + "AlbumImage//" + AlbumId;
                         ImageUrl = temUrl + "//" + PhotoName;
                     }
-                    dict.Add("ImageURL", Convert.ToString(ImageUrl));
+                    dict.Add("ImageURL", ImageUrl);
                     json.Add(dict);
                 }
                 Dictionary<string, object> dictMain = new Dictionary<string, object>();
@@ -1890,7 +1887,7 @@ namespace PhotoAlbum
                         string temUrl = ocComm.GetURL() + "AlbumImage//" + vAlbumId;
                         ImageUrl = temUrl + "//" + PhotoName;
                     }
-                    dict.Add("ImageURL", Convert.ToString(ImageUrl));
+                    dict.Add("ImageURL", ImageUrl);
 
                     DataRow[] drLike = dtL.Select("UserId='" + vUserId + "' And PhotoId='" + PhotoId + "'");
                     List<Dictionary<string, string>> jsonL = new List<Dictionary<string, string>>();
@@ -1919,7 +1916,7 @@ namespace PhotoAlbum
                             DateTime CreatedOn = Convert.ToDateTime(drC["CreatedOn"]);
                             Dictionary<string, string> dictC;
                             dictC = new Dictionary<string, string>();
-                            dictC.Add("Comment", Convert.ToString(vCommentSh));
+                            dictC.Add("Comment", vCommentSh);
                             dictC.Add("Days", RelativeDatetime(CreatedOn));
                             jsonC.Add(dictC);
                         }
@@ -2511,7 +2508,7 @@ namespace PhotoAlbum
                             if (j == 0)
                             {
                                 dict.Add("GroupId", Convert.ToString(GroupId));
-                                dict.Add("GroupName", Convert.ToString(GroupName));
+                                dict.Add("GroupName", GroupName);
                             }
                             else
                             {
@@ -2868,44 +2865,44 @@ namespace PhotoAlbum
                 XmlDocument document = new XmlDocument();
                 XmlDeclaration dec = document.CreateXmlDeclaration("1.0", "utf-8", null);
                 document.AppendChild(dec);
-                XmlElement books = document.CreateElement("Albums");
-                document.AppendChild(books);
+                XmlElement xmlAlbums = document.CreateElement("Albums");
+                document.AppendChild(xmlAlbums);
                 XmlElement Role = document.CreateElement("RoleId");
                 Role.InnerText = RoleId.ToString();
-                books.AppendChild(Role);
+                xmlAlbums.AppendChild(Role);
 
                 foreach (DataRow dr in dt.Rows)
                 {
-                    XmlElement book = document.CreateElement("Album");
-                    books.AppendChild(book);
+                    XmlElement xmlAlbum = document.CreateElement("Album");
+                    xmlAlbums.AppendChild(xmlAlbum);
 
                     XmlElement AlbumId = document.CreateElement("AlbumId");
                     AlbumId.InnerText = Convert.ToString(dr["AlbumId"]);
-                    book.AppendChild(AlbumId);
+                    xmlAlbum.AppendChild(AlbumId);
 
-                    int AlbumIdD = Convert.ToInt32(dr["AlbumId"]);
+                    int vAlbumId = Convert.ToInt32(dr["AlbumId"]);
 
                     XmlElement AlbumName = document.CreateElement("AlbumName");
                     AlbumName.InnerText = Convert.ToString(dr["AlbumName"]);
-                    book.AppendChild(AlbumName);
+                    xmlAlbum.AppendChild(AlbumName);
 
                     XmlElement OccId = document.CreateElement("OccId");
                     OccId.InnerText = Convert.ToString(dr["OccId"]);
-                    book.AppendChild(OccId);
+                    xmlAlbum.AppendChild(OccId);
 
                     XmlElement OccName = document.CreateElement("OccName");
                     OccName.InnerText = Convert.ToString(dr["OccName"]);
-                    book.AppendChild(OccName);
+                    xmlAlbum.AppendChild(OccName);
 
                     XmlElement EventId = document.CreateElement("EventId");
                     EventId.InnerText = Convert.ToString(dr["EventId"]);
-                    book.AppendChild(EventId);
+                    xmlAlbum.AppendChild(EventId);
 
                     XmlElement EventName = document.CreateElement("EventName");
                     EventName.InnerText = Convert.ToString(dr["EventName"]);
-                    book.AppendChild(EventName);
+                    xmlAlbum.AppendChild(EventName);
 
-                    int LikeCount = ocPhoto.GetAlbuLikeCount(AlbumIdD);
+                    int LikeCount = ocPhoto.GetAlbuLikeCount(vAlbumId);
                     if (LikeCount == 0)
                     {
                         if (ocPhoto.ErrorFlag)
@@ -2914,14 +2911,14 @@ namespace PhotoAlbum
                         }
                     }
 
-                    DataTable dtC = ocPhoto.GetAlbumComment(AlbumIdD);
+                    DataTable dtC = ocPhoto.GetAlbumComment(vAlbumId);
                     if (dtC == null)
                     {
                         throw new Exception(ocPhoto.ErrorLog);
                     }
                     int CommentCount = dtC.Rows.Count;
 
-                    int PhotoCount = ocPhoto.GetAlbumPhotoCount(AlbumIdD);
+                    int PhotoCount = ocPhoto.GetAlbumPhotoCount(vAlbumId);
                     if (PhotoCount == 0)
                     {
                         if (ocPhoto.ErrorFlag)
@@ -2932,15 +2929,15 @@ namespace PhotoAlbum
 
                     XmlElement xmlLikeCount = document.CreateElement("LikeCount");
                     xmlLikeCount.InnerText = Convert.ToString(LikeCount);
-                    book.AppendChild(xmlLikeCount);
+                    xmlAlbum.AppendChild(xmlLikeCount);
 
                     XmlElement xmlCommentCount = document.CreateElement("CommentCount");
                     xmlCommentCount.InnerText = Convert.ToString(CommentCount);
-                    book.AppendChild(xmlCommentCount);
+                    xmlAlbum.AppendChild(xmlCommentCount);
 
                     XmlElement xmlPhotoCount = document.CreateElement("PhotoCount");
                     xmlPhotoCount.InnerText = Convert.ToString(PhotoCount);
-                    book.AppendChild(xmlPhotoCount);
+                    xmlAlbum.AppendChild(xmlPhotoCount);
                 }
                 document.Save(pFilePath);
                 return true;
@@ -2976,10 +2973,10 @@ namespace PhotoAlbum
                 XmlDocument document = new XmlDocument();
                 XmlDeclaration dec = document.CreateXmlDeclaration("1.0", "utf-8", null);
                 document.AppendChild(dec);
-                XmlElement books = document.CreateElement("Albums");
-                document.AppendChild(books);
+                XmlElement xmlAlbums = document.CreateElement("Albums");
+                document.AppendChild(xmlAlbums);
                 XmlElement xmlAlbumPhotos = document.CreateElement("AlbumPhotos");
-                books.AppendChild(xmlAlbumPhotos);
+                xmlAlbums.AppendChild(xmlAlbumPhotos);
 
                 foreach (DataRow dr in dt.Rows)
                 {
@@ -3011,7 +3008,7 @@ namespace PhotoAlbum
                         ImageUrl = temUrl + "//" + PhotoName;
                     }
                     XmlElement xmlImageURL = document.CreateElement("ImageURL");
-                    xmlImageURL.InnerText = Convert.ToString(ImageUrl);
+                    xmlImageURL.InnerText = ImageUrl;
                     xmlAlbumPhoto.AppendChild(xmlImageURL);
 
                     int LikeFlag = ocPhoto.CheckPhotoLikeOrNot(vAlbumId, AlbumPhotoId, vGuestId);
@@ -3127,15 +3124,15 @@ namespace PhotoAlbum
                     CommentFlagG = Convert.ToInt32(drUA["CommentFlag"]);
                     UploadFlagG = Convert.ToInt32(drUA["UploadFlag"]);
                 }
-                XmlElement xmlLikeFlag11 = document.CreateElement("LikeFlag");
-                xmlLikeFlag11.InnerText = Convert.ToString(LikeFlagG);
-                books.AppendChild(xmlLikeFlag11);
-                XmlElement xmlCommentFlag11 = document.CreateElement("CommentFlag");
-                xmlCommentFlag11.InnerText = Convert.ToString(CommentFlagG);
-                books.AppendChild(xmlCommentFlag11);
-                XmlElement xmlUploadFlag11 = document.CreateElement("UploadFlag");
-                xmlUploadFlag11.InnerText = Convert.ToString(UploadFlagG);
-                books.AppendChild(xmlUploadFlag11);
+                XmlElement xmlUserLikeFlag = document.CreateElement("LikeFlag");
+                xmlUserLikeFlag.InnerText = Convert.ToString(LikeFlagG);
+                xmlAlbums.AppendChild(xmlUserLikeFlag);
+                XmlElement xmlUserCommentFlag = document.CreateElement("CommentFlag");
+                xmlUserCommentFlag.InnerText = Convert.ToString(CommentFlagG);
+                xmlAlbums.AppendChild(xmlUserCommentFlag);
+                XmlElement xmlUserUploadFlag = document.CreateElement("UploadFlag");
+                xmlUserUploadFlag.InnerText = Convert.ToString(UploadFlagG);
+                xmlAlbums.AppendChild(xmlUserUploadFlag);
 
                 document.Save(pfilepath);
                 return true;
@@ -3196,12 +3193,12 @@ namespace PhotoAlbum
                 XmlDocument document = new XmlDocument();
                 XmlDeclaration dec = document.CreateXmlDeclaration("1.0", "utf-8", null);
                 document.AppendChild(dec);
-                XmlElement book = document.CreateElement("Comments");
-                document.AppendChild(book);
+                XmlElement xmlComments = document.CreateElement("Comments");
+                document.AppendChild(xmlComments);
                 foreach (DataRow dr in dt.Rows)
                 {
                     XmlElement xmlComment = document.CreateElement("Comment");
-                    book.AppendChild(xmlComment);
+                    xmlComments.AppendChild(xmlComment);
                     DateTime CreatedOn = Convert.ToDateTime(dr["CreatedOn"]);
                     XmlElement xmlCommentId = document.CreateElement("CommentId");
                     xmlCommentId.InnerText = Convert.ToString(dr["CommentId"]);
@@ -3384,13 +3381,13 @@ namespace PhotoAlbum
                 XmlDocument document = new XmlDocument();
                 XmlDeclaration dec = document.CreateXmlDeclaration("1.0", "utf-8", null);
                 document.AppendChild(dec);
-                XmlElement book = document.CreateElement("Likes");
-                document.AppendChild(book);
+                XmlElement xmlLikes = document.CreateElement("Likes");
+                document.AppendChild(xmlLikes);
 
                 foreach (DataRow dr in dt.Rows)
                 {
                     XmlElement xmlLike = document.CreateElement("Like");
-                    book.AppendChild(xmlLike);
+                    xmlLikes.AppendChild(xmlLike);
                     DateTime CreatedOn = Convert.ToDateTime(dr["CreatedOn"]);
                     XmlElement xmlLikeId = document.CreateElement("LikeId");
                     xmlLikeId.InnerText = Convert.ToString(dr["LikeId"]);
@@ -3522,23 +3519,23 @@ namespace PhotoAlbum
                 XmlDocument document = new XmlDocument();
                 XmlDeclaration dec = document.CreateXmlDeclaration("1.0", "utf-8", null);
                 document.AppendChild(dec);
-                XmlElement book = document.CreateElement("Photos");
-                document.AppendChild(book);
+                XmlElement xmlPhotos = document.CreateElement("Photos");
+                document.AppendChild(xmlPhotos);
                 XmlElement xmlAlbumId = document.CreateElement("AlbumId");
                 xmlAlbumId.InnerText = Convert.ToString(vAlbumId);
-                book.AppendChild(xmlAlbumId);
+                xmlPhotos.AppendChild(xmlAlbumId);
                 XmlElement xmlAlbumName = document.CreateElement("AlbumName");
                 xmlAlbumName.InnerText = AlbumName;
-                book.AppendChild(xmlAlbumName);
+                xmlPhotos.AppendChild(xmlAlbumName);
                 XmlElement xmlUserId = document.CreateElement("UserId");
                 xmlUserId.InnerText = Convert.ToString(vUserId);
-                book.AppendChild(xmlUserId);
+                xmlPhotos.AppendChild(xmlUserId);
                 XmlElement xmlUserName = document.CreateElement("UserName");
                 xmlUserName.InnerText = UserName;
-                book.AppendChild(xmlUserName);
+                xmlPhotos.AppendChild(xmlUserName);
 
                 XmlElement xmlLikeComments = document.CreateElement("LikeComments");
-                book.AppendChild(xmlLikeComments);
+                xmlPhotos.AppendChild(xmlLikeComments);
                 foreach (DataRow dr in dtL.Rows)
                 {
                     XmlElement xmlLikeComment = document.CreateElement("LikeComment");
@@ -3562,13 +3559,13 @@ namespace PhotoAlbum
                         ImageUrl = temUrl + "//" + PhotoName;
                     }
                     XmlElement xmllImageURL = document.CreateElement("ImageURL");
-                    xmllImageURL.InnerText = Convert.ToString(ImageUrl);
+                    xmllImageURL.InnerText = ImageUrl;
                     xmlLikeComment.AppendChild(xmllImageURL);
                     XmlElement xmllLikeCount = document.CreateElement("LikeCount");
                     xmllLikeCount.InnerText = Convert.ToString(LikeCount);
                     xmlLikeComment.AppendChild(xmllLikeCount);
                     XmlElement xmllComment = document.CreateElement("Comment");
-                    xmllComment.InnerText = Convert.ToString(vComment);
+                    xmllComment.InnerText = vComment;
                     xmlLikeComment.AppendChild(xmllComment);
                     XmlElement xmllCreatedOn = document.CreateElement("CreatedOn");
                     xmllCreatedOn.InnerText = CreatedOn.ToString("dd-MM-yyyy HH:mm:ss");
@@ -3592,7 +3589,7 @@ namespace PhotoAlbum
 
                 XmlElement xmlPhotoCount = document.CreateElement("PhotoCount");
                 xmlPhotoCount.InnerText = Convert.ToString(PhotoCount);
-                book.AppendChild(xmlPhotoCount);
+                xmlPhotos.AppendChild(xmlPhotoCount);
 
                 document.Save(filepath);
                 return true;
@@ -3699,16 +3696,16 @@ namespace PhotoAlbum
                 XmlDocument document = new XmlDocument();
                 XmlDeclaration dec = document.CreateXmlDeclaration("1.0", "utf-8", null);
                 document.AppendChild(dec);
-                XmlElement book = document.CreateElement("Album");
-                document.AppendChild(book);
+                XmlElement xmlAlbum = document.CreateElement("Album");
+                document.AppendChild(xmlAlbum);
                 XmlElement xmlAlbumId = document.CreateElement("AlbumId");
                 xmlAlbumId.InnerText = Convert.ToString(vAlbumId);
-                book.AppendChild(xmlAlbumId);
+                xmlAlbum.AppendChild(xmlAlbumId);
                 XmlElement xmlAlbumName = document.CreateElement("AlbumName");
                 xmlAlbumName.InnerText = AlbumName;
-                book.AppendChild(xmlAlbumName);
+                xmlAlbum.AppendChild(xmlAlbumName);
                 XmlElement xmlUsers = document.CreateElement("Users");
-                book.AppendChild(xmlUsers);
+                xmlAlbum.AppendChild(xmlUsers);
                 foreach (DataRow dr in dtU.Rows)
                 {
                     XmlElement xmlUser = document.CreateElement("User");
@@ -3797,14 +3794,14 @@ namespace PhotoAlbum
                 XmlDocument document = new XmlDocument();
                 XmlDeclaration dec = document.CreateXmlDeclaration("1.0", "utf-8", null);
                 document.AppendChild(dec);
-                XmlElement book = document.CreateElement("Access");
-                document.AppendChild(book);
-                XmlElement xmgUsers = document.CreateElement("UserAccess");
-                book.AppendChild(xmgUsers);
+                XmlElement xmlAccess = document.CreateElement("Access");
+                document.AppendChild(xmlAccess);
+                XmlElement xmlUserAccess = document.CreateElement("UserAccess");
+                xmlAccess.AppendChild(xmlUserAccess);
                 foreach (DataRow dr in dt.Rows)
                 {
                     XmlElement xmlUser = document.CreateElement("User");
-                    xmgUsers.AppendChild(xmlUser);
+                    xmlUserAccess.AppendChild(xmlUser);
                     int UserId = Convert.ToInt32(dr["UserId"]);
                     string UserName = Convert.ToString(dr["UserName"]);
                     int LikeFlag = Convert.ToInt32(dr["LikeFlag"]);
