@@ -12,8 +12,8 @@ using Xunit;
 namespace PhotoAlbum.Tests
 {
     /// <summary>
-    /// The album jobs of issue 5: create, rename, cover, grants, details, the event's album lists
-    /// and delete, run on the sample event as the web pages call them.
+    /// The album jobs: create, rename, cover, grants, details, the event's album lists and
+    /// delete, run on the sample event as the web pages call them.
     /// </summary>
     public class AlbumJobsTests
     {
@@ -41,7 +41,7 @@ namespace PhotoAlbum.Tests
             return JObject.Parse(lsJson)["Albums"].Cast<JObject>().ToDictionary(a => (int)a["AlbumId"], a => a);
         }
 
-        // Job 1: StorePhotoAlbum creates the album and grants the host and the couple only.
+        // StorePhotoAlbum creates the album and grants the host and the couple only.
         [Fact]
         public void StorePhotoAlbumCreatesTheAlbumForTheHostAndTheCouple()
         {
@@ -57,7 +57,7 @@ namespace PhotoAlbum.Tests
             Assert.DoesNotContain(liAlbumId, ListFor(Sample.AliceUserId).Keys);
         }
 
-        // Job 1: StorePhotoAlbumWithOutImg with -1 creates, with the album id renames.
+        // StorePhotoAlbumWithOutImg with -1 creates, with the album id renames.
         [Fact]
         public void StorePhotoAlbumWithOutImgCreatesThenRenames()
         {
@@ -75,7 +75,7 @@ namespace PhotoAlbum.Tests
             Assert.Equal(lsNewName, (string)ListFor(Sample.HostUserId)[liAlbumId]["AlbumName"]);
         }
 
-        // Job 2: PAWeb.StorePhotoAlbumImg copies Temp/<session>/<name> into AlbumCoverImage/<albumId>/.
+        // PAWeb.StorePhotoAlbumImg copies Temp/<session>/<name> into AlbumCoverImage/<albumId>/.
         [Fact]
         public void StorePhotoAlbumImgCopiesTheCoverFromTheSessionFolder()
         {
@@ -117,7 +117,7 @@ namespace PhotoAlbum.Tests
             Assert.False(Directory.Exists(Path.Combine(Sample.Setting("AlbumCoverImage"), liAlbumId.ToString())));
         }
 
-        // Job 3: StorePhotoAlbumWithOutImgP2 grants the rest of the guests by occasion (1) or list (2).
+        // StorePhotoAlbumWithOutImgP2 grants the rest of the guests by occasion (1) or list (2).
         // Ben is invited to the ceremony only, Dan to the reception only; guest id = user id + 100.
         [Theory]
         [InlineData(1, "22", "", Sample.DanUserId, Sample.BenUserId)]
@@ -157,7 +157,7 @@ namespace PhotoAlbum.Tests
             }
         }
 
-        // Job 4: GetAlbumDetByAlbumId, with the cover's ImageUrl once there is a cover.
+        // GetAlbumDetByAlbumId, with the cover's ImageUrl once there is a cover.
         [Fact]
         public void GetAlbumDetByAlbumIdGivesTheCoverUrlOnceACoverIsStored()
         {
@@ -175,7 +175,7 @@ namespace PhotoAlbum.Tests
             Assert.Equal("http://localhost/photos/AlbumCoverImage//" + liAlbumId + "//front.jpg", (string)after["ImageUrl"]);
         }
 
-        // Job 5: the event's albums for one user, as JSON and as the two XML files.
+        // The event's albums for one user, as JSON and as the two XML files.
         [Fact]
         public void GetPhotoAlbumDetailsListsTheUsersAlbumsWithCountsAndUrls()
         {
@@ -236,7 +236,7 @@ namespace PhotoAlbum.Tests
             Assert.DoesNotContain(root.Elements("Album"), a => (int)a.Element("AlbumId") == liAlbumId);
         }
 
-        // Job 6: StoreAlbumCoverImage in one part and in several.
+        // StoreAlbumCoverImage in one part and in several.
         [Fact]
         public void StoreAlbumCoverImageInOnePartSavesTheJpegInTheAlbumFolder()
         {
@@ -302,7 +302,7 @@ namespace PhotoAlbum.Tests
             Assert.Equal("", (string)Details(liAlbumId)["IamgeName"]);
         }
 
-        // Job 6: the two calls that only record a cover name.
+        // The two calls that only record a cover name.
         [Theory]
         [InlineData(true)]
         [InlineData(false)]
@@ -320,7 +320,7 @@ namespace PhotoAlbum.Tests
             Assert.Equal("http://localhost/photos/AlbumCoverImage//" + liAlbumId + "//" + lsCover, (string)ListFor(Sample.HostUserId)[liAlbumId]["CoverImageURL"]);
         }
 
-        // Job 7: DeleteAlbumWeb removes the album from the lists and the details.
+        // DeleteAlbumWeb removes the album from the lists and the details.
         [Fact]
         public void DeleteAlbumWebRemovesTheAlbumFromTheLists()
         {

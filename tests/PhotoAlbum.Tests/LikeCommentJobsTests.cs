@@ -10,8 +10,8 @@ using Xunit;
 namespace PhotoAlbum.Tests
 {
     /// <summary>
-    /// Issue 7: likes, comments, an album's activity per guest and one guest's view of an album,
-    /// run through PAXmlJson on the sample event as the web pages call them.
+    /// Likes, comments, an album's activity per guest and one guest's view of an album, run
+    /// through PAXmlJson on the sample event as the web pages call them.
     /// </summary>
     public class LikeCommentJobsTests
     {
