@@ -2259,7 +2259,7 @@ namespace PhotoAlbum
             TimeSpan ts = new TimeSpan(DateTime.Now.Ticks - vSelDate.Ticks);
             double delta = Math.Abs(ts.TotalSeconds);
 
-            if (delta < 1 * minute)
+            if (delta < minute)
                 return ts.Seconds == 1 ? "one second ago" : ts.Seconds + " seconds ago";
             if (delta < 2 * minute)
                 return "a minute ago";
@@ -2267,13 +2267,13 @@ namespace PhotoAlbum
                 return ts.Minutes + " minutes ago";
             if (delta < 90 * minute)
                 return "an hour ago";
-            if (delta < 24 * hour)
+            if (delta < day)
                 return ts.Hours + " hours ago";
             if (delta < 48 * hour)
                 return "yesterday";
-            if (delta < 30 * day)
+            if (delta < month)
                 return ts.Days + " days ago";
-            if (delta < 7 * day)
+            if (delta < week)
                 return ts.Days + " Week ago";
             if (delta < 12 * month)
             {
@@ -3888,11 +3888,10 @@ namespace PhotoAlbum
                 List<Dictionary<string, object>> json = new List<Dictionary<string, object>>();
                 Dictionary<string, object> dict;
                 List<Dictionary<string, string>> jsonA = new List<Dictionary<string, string>>();
-                Dictionary<string, object> dictA;
                 foreach (DataRow drs in dts.Rows)
                 {
-                    List<Dictionary<string, string>> jsondd = new List<Dictionary<string, string>>();
-                    Dictionary<string, string> dictdd;
+                    List<Dictionary<string, string>> jsonGuests = new List<Dictionary<string, string>>();
+                    Dictionary<string, string> dictGuest;
                     int GroupId = Convert.ToInt32(drs["GroupId"]);
                     string GroupName = Convert.ToString(drs["GroupName"]);
                     DataRow[] dr = dt.Select("GroupId='" + GroupId + "'");
@@ -3905,19 +3904,19 @@ namespace PhotoAlbum
                     {
                         foreach (DataRow drG in dr)
                         {
-                            dictdd = new Dictionary<string, string>();
+                            dictGuest = new Dictionary<string, string>();
                             int UserId = Convert.ToInt32(drG["UserId"]);
                             string UserName = Convert.ToString(drG["UserName"]);
                             int LikeFlag = Convert.ToInt32(drG["LikeFlag"]);
                             int CommentFlag = Convert.ToInt32(drG["CommentFlag"]);
                             int UploadFlag = Convert.ToInt32(drG["UploadFlag"]);
-                            dictdd.Add("GroupId", Convert.ToString(GroupId));
-                            dictdd.Add("GroupName", GroupName);
-                            dictdd.Add("UserId", Convert.ToString(UserId));
-                            dictdd.Add("UserName", UserName);
-                            dictdd.Add("LikeFlag", Convert.ToString(LikeFlag));
-                            dictdd.Add("CommentFlag", Convert.ToString(CommentFlag));
-                            dictdd.Add("UploadFlag", Convert.ToString(UploadFlag));
+                            dictGuest.Add("GroupId", Convert.ToString(GroupId));
+                            dictGuest.Add("GroupName", GroupName);
+                            dictGuest.Add("UserId", Convert.ToString(UserId));
+                            dictGuest.Add("UserName", UserName);
+                            dictGuest.Add("LikeFlag", Convert.ToString(LikeFlag));
+                            dictGuest.Add("CommentFlag", Convert.ToString(CommentFlag));
+                            dictGuest.Add("UploadFlag", Convert.ToString(UploadFlag));
                             int OwnerFlag = 0;
                             DataRow[] drH = dtH.Select("UserId='" + UserId + "'");
                             if (drH.Length != 0)
@@ -3929,13 +3928,13 @@ namespace PhotoAlbum
                             {
                                 OwnerFlag = 1;
                             }
-                            dictdd.Add("OwnerFlag", Convert.ToString(OwnerFlag));
-                            dictdd.Add("GuestCount", Convert.ToString(GrpCnt));
-                            jsondd.Add(dictdd);
-                            jsonA.Add(dictdd);
+                            dictGuest.Add("OwnerFlag", Convert.ToString(OwnerFlag));
+                            dictGuest.Add("GuestCount", Convert.ToString(GrpCnt));
+                            jsonGuests.Add(dictGuest);
+                            jsonA.Add(dictGuest);
                         }
                     }
-                    dict.Add("Guests", jsondd);
+                    dict.Add("Guests", jsonGuests);
                     json.Add(dict);
                 }
                 Dictionary<string, object> dictMain = new Dictionary<string, object>();
